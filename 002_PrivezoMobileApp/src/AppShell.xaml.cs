@@ -4,9 +4,6 @@ using Privezo.Mobile.App.ViewModels;
 using Privezo.Mobile.App.ViewModels.Startup;
 using Privezo.Mobile.App.Views;
 using Privezo.Mobile.App.Views.Startup;
-using Privezo.Mobile.App.Views.Startup.LoginModal;
-using Privezo.Mobile.App.Views.Startup.ServerModals;
-using Privezo.Mobile.App.Views.Startup.UserModals;
 
 namespace Privezo.Mobile.App
 {

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.Input;
 using Privezo.Mobile.App.ViewModels;
 

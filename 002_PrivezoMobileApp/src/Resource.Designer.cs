@@ -1,8 +1,92 @@
+#pragma warning disable 1591
+
 namespace Privezo.Mobile.App {
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.1.99.94")]
-    public partial class Resource {
-        static Resource() {
-            global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-        }
-    }
+	
+	
+	/// <summary>
+	/// Class containing all the designer generated code
+	/// </summary>
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.1.99.94")]
+	public partial class Resource {
+		
+		static Resource() {
+			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+		}
+		
+		private Resource() {
+		}
+		
+		public partial class Attribute {
+			static Attribute() {
+				Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Attribute() {
+			}
+		}
+		
+		public partial class Boolean {
+			
+			// aapt resource value: 0x7f050000
+			public const int abc_action_bar_embed_tabs = 2131034112;
+			
+			// aapt resource value: 0x7f050001
+			public const int abc_config_actionMenuItemAllCaps = 2131034113;
+			
+			// aapt resource value: 0x7f050002
+			public const int mtrl_btn_textappearance_all_caps = 2131034114;
+			
+			static Boolean() {
+				Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Boolean() {
+			}
+		}
+		
+		public partial class Color {
+			static Color() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Color() {
+			}
+		}
+		
+		public partial class Style {
+			
+			static Style() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Style() {
+			}
+		}
+		
+		public partial class Styleable {
+			
+			private Styleable() {
+			}
+		}
+		
+		public class Xml {
+			
+			// aapt resource value: 0x7f140000
+			public const int image_share_filepaths = 2132017152;
+			
+			// aapt resource value: 0x7f140001
+			public const int microsoft_maui_essentials_fileprovider_file_paths = 2132017153;
+			
+			// aapt resource value: 0x7f140002
+			public const int network_security_config = 2132017154;
+			
+			static Xml() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Xml() {
+			}
+		}
+	}
 }
+#pragma warning restore 1591

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Layouts;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace Privezo.Mobile.App.Controls;

@@ -1,6 +1,7 @@
 using Microsoft.Maui.Networking;
 using Microsoft.Extensions.Logging;
 using Privezo.Mobile.App.Services;
+using Privezo.Mobile.App.ViewModels.Startup;
 using Privezo.Mobile.App.Views.Startup;
 using Privezo.Mobile.App.Views;
 

@@ -1,5 +1,6 @@
 using System.Text.Json.Serialization;
 using CommunityToolkit.Mvvm.ComponentModel;
+using Privezo.Mobile.App.Extensions;
 
 namespace Privezo.Mobile.App.Models;
 
@@ -41,6 +42,7 @@ public partial class MediaContent : ObservableObject
     public bool IsNew { get; set; }
     public bool IsVideo => ContentType == MediaContentType.Video;
     public bool IsAudio => ContentType == MediaContentType.Audio;
+    public string ContentTypeName => ContentType.GetName();
     /// <summary>
     /// Asks for SmoothStream, whose suffix is empty, so any "(format=...)" suffix is removed.
     /// </summary>

@@ -1,12 +1,13 @@
 namespace Privezo.Mobile.App.Models;
 
 /// <summary>
-/// Byte values run 0 to 3 in ascending plan order.
+/// Byte values run 0 to 3 in ascending plan order; Guest, the guest account's tier, stands apart.
 /// </summary>
 public enum SubscriptionTier : byte
 {
     Free,
     Basic,
     Medium,
-    Premium
+    Premium,
+    Guest = 255
 }

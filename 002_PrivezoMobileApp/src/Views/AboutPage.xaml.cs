@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core;
 using Privezo.Mobile.App.Controls;
 using Privezo.Mobile.App.Models;
 using Privezo.Mobile.App.Services;

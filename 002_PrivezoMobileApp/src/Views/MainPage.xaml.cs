@@ -1,10 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using CommunityToolkit.Maui.Views;
-using Mopups.Services;
 using Privezo.Mobile.App.Models;
 using Privezo.Mobile.App.Services;
-using Privezo.Mobile.App.Views.Popup;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Networking;

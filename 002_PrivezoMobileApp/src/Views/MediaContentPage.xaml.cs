@@ -2,7 +2,9 @@ using System.Linq;
 using System.Net.Http.Json;
 using CommunityToolkit.Maui.Core.Primitives;
 using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
+#if ANDROID
 using Privezo.Mobile.App.Platforms;
+#endif
 using Privezo.Mobile.App.Services;
 using CommunityToolkit.Maui.Views;
 
@@ -27,7 +29,9 @@ public partial class MediaContentPage : ContentPage
             BottomBar,
             BottomBarBackground
         };
+#if ANDROID
         Loaded += (s, e) => KeyboardHelper.HideKeyboard();
+#endif
         _viewModel = viewModel;
         BindingContext = _viewModel;
         _mediaContentService = mediaContentService;

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Privezo.Mobile.App.Models;
 using Privezo.Mobile.App.ViewModels;

@@ -1,10 +1,5 @@
-using CommunityToolkit.Maui.Converters;
-using CommunityToolkit.Maui.Core.Extensions;
-using CommunityToolkit.Maui.Core.Views;
-using CommunityToolkit.Maui.Extensions;
 using LocalizationResourceManager.Maui;
 using Privezo.Mobile.App.Models;
-using Privezo.Mobile.App.Resources.Languages;
 using Privezo.Mobile.App.Views;
 
 namespace Privezo.Mobile.App.Views;
