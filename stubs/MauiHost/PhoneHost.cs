@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
 using Microsoft.AspNetCore.Builder;
@@ -28,6 +29,8 @@ public sealed class PhoneHost : IDisposable
     public static UiThread Ui { get; } = new();
 
     private readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> _itemViews = new();
+    private readonly ConditionalWeakTable<WebView, WebPage> _webPages = new();
+    private readonly HttpClient _web = new();
     private MauiContext _context = null!;
     private VisualElement? _focused;
 
@@ -108,9 +111,9 @@ public sealed class PhoneHost : IDisposable
         CreatePage(shell);
     }
 
-    private static void CreatePage(Shell shell)
+    private void CreatePage(Shell shell)
     {
-        if (shell.CurrentPage == null && shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content)
+        if (shell == Window.Page && shell.CurrentPage == null && shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content)
             content.GetOrCreateContent();
     }
 
@@ -158,14 +161,17 @@ public sealed class PhoneHost : IDisposable
     /// </summary>
     public void Settle()
     {
-        Ui.Settle();
+        var activity = Api?.Services.GetRequiredService<ApiActivity>();
+        bool ApiBusy() => activity != null && (activity.InFlight > 0 || Environment.TickCount64 - activity.LastEnded < 300);
+        Ui.Settle(ApiBusy);
         Ui.Invoke(() =>
         {
             CreatePage(Shell);
+            LoadWebViews();
             foreach (var input in Elements().OfType<InputView>().Where(i => i.Handler == null))
                 input.Handler = NewViewHandler();
         });
-        Ui.Settle();
+        Ui.Settle(ApiBusy);
     }
 
     /// <summary>
@@ -180,14 +186,47 @@ public sealed class PhoneHost : IDisposable
         return list;
     });
 
-    private void Walk(Element element, List<Element> list)
+    private void Walk(Element element, List<Element> list, bool hidden = false)
     {
-        if (element is VisualElement { IsVisible: false })
+        if (element is VisualElement { IsVisible: false } && !hidden)
             return;
         list.Add(element);
         var children = element is ItemsView items ? ItemViews(items) : ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>();
         foreach (var child in children.ToList())
-            Walk(child, list);
+            Walk(child, list, hidden);
+    }
+
+    /// <summary>
+    /// The page a web view shows: its address and its links as (text, address).
+    /// </summary>
+    private sealed record WebPage(string Url, List<(string Text, string Href)> Links);
+
+    /// <summary>
+    /// Web views load their source as a browser engine would, asking the app before each
+    /// navigation.
+    /// </summary>
+    private void LoadWebViews()
+    {
+        var all = new List<Element>();
+        if (Shell.CurrentPage is { } page)
+            Walk(page, all, true);
+        foreach (var web in all.OfType<WebView>())
+        {
+            if (web.Source is UrlWebViewSource { Url: { } url } && !_webPages.TryGetValue(web, out _))
+                Navigate(web, url);
+        }
+    }
+
+    private void Navigate(WebView web, string url)
+    {
+        var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, web.Source, url);
+        ((IWebViewController)web).SendNavigating(navigating);
+        if (navigating.Cancel)
+            return;
+        var html = _web.GetStringAsync(url).GetAwaiter().GetResult();
+        var links = Regex.Matches(html, "<a href=\"([^\"]+)\">([^<]+)</a>").Select(m => (m.Groups[2].Value, m.Groups[1].Value)).ToList();
+        _webPages.AddOrUpdate(web, new WebPage(url, links));
+        ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, url, WebNavigationResult.Success));
     }
 
     private IEnumerable<View> ItemViews(ItemsView itemsView)
@@ -227,7 +266,8 @@ public sealed class PhoneHost : IDisposable
                 InputView input => $"Entry [{Description(input)}]: {input.Text}",
                 ImageButton image => "ImageButton: " + Description(image),
                 ActivityIndicator { IsRunning: true } => "(busy)",
-                WebView web => "WebView: " + (web.Source as UrlWebViewSource)?.Url,
+                WebView web => _webPages.TryGetValue(web, out var shown)
+                    ? "WebView: " + shown.Url + string.Concat(shown.Links.Select(l => "\nLink: " + l.Text)) : null,
                 MediaElement media => $"Media: {media.CurrentState}, volume {media.Volume}",
                 View view when view.GestureRecognizers.Count > 0 && Description(view) is { Length: > 0 } description => "Tap: " + description,
                 _ => null
@@ -241,7 +281,7 @@ public sealed class PhoneHost : IDisposable
     private static string? Text(Label label) => label.Text ?? label.FormattedText?.ToString();
 
     private static string? Description(VisualElement element) =>
-        SemanticProperties.GetDescription(element) ?? (element as InputView)?.Placeholder;
+        SemanticProperties.GetDescription(element) ?? (element as InputView)?.Placeholder ?? ((element as ImageButton)?.Source as FileImageSource)?.File;
 
     private static bool Matches(Element element, string text) =>
         new[] { (element as Label) is { } l ? Text(l) : null, (element as Button)?.Text, element.StyleId,
@@ -257,6 +297,13 @@ public sealed class PhoneHost : IDisposable
         Ui.Invoke(() =>
         {
             var target = Elements().FirstOrDefault(e => Matches(e, text) && (e is Button or ImageButton or InputView || Tappable(e) != null));
+            var link = Elements().OfType<WebView>().Select(w => (Web: w, Page: _webPages.TryGetValue(w, out var p) ? p : null))
+                .SelectMany(w => w.Page?.Links.Select(l => (w.Web, l.Text, l.Href)) ?? []).FirstOrDefault(l => l.Text == text);
+            if (target == null && link.Web != null)
+            {
+                Navigate(link.Web, link.Href);
+                return;
+            }
             if (target == null)
             {
                 var tab = (Shell.CurrentItem as TabBar)?.Items.FirstOrDefault(t => string.Equals(t.Title, text, StringComparison.OrdinalIgnoreCase))

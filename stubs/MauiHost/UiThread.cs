@@ -67,14 +67,15 @@ public sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherP
     public void Invoke(Action action) => Invoke(() => { action(); return 0; });
 
     /// <summary>
-    /// Waits until no work has run for the quiet time, at most the limit.
+    /// Waits until no work has run for the quiet time and the other side is not busy, at most the
+    /// limit.
     /// </summary>
-    public void Settle(int quietMs = 300, int limitMs = 10000)
+    public void Settle(Func<bool> busy, int quietMs = 300, int limitMs = 10000)
     {
         var end = Environment.TickCount64 + limitMs;
         while (Environment.TickCount64 < end)
         {
-            if (_queue.Count == 0 && _running == 0 && Environment.TickCount64 - Interlocked.Read(ref _lastWork) >= quietMs)
+            if (_queue.Count == 0 && _running == 0 && !busy() && Environment.TickCount64 - Interlocked.Read(ref _lastWork) >= quietMs)
                 return;
             Thread.Sleep(20);
         }

@@ -100,10 +100,10 @@ namespace Privezo.Mobile.App.Views
                     // general catch after PlayLists is already set.
                     App.LocalizationResourceManager.CurrentCulture = new System.Globalization.CultureInfo(result.AppLanguage);
                     Preferences.Set("Culture", App.LocalizationResourceManager.CurrentCulture.TwoLetterISOLanguageName);
-                    // IsBusy is cleared before navigating so that a Reload started during
-                    // navigation is not rejected by the busy check.
+                    // IsBusy is cleared before the shell is rebuilt, which reloads //TodayPage, so
+                    // that a Reload started then is not rejected by the busy check.
                     IsBusy = false;
-                    await Shell.Current.GoToAsync($"//TodayPage");
+                    App.Restart();
                     return;
                 }
 
