@@ -196,7 +196,7 @@ public partial class PinEntry : ContentView
 
             nextEntry = (hsLayout.Children[fIndex] as Border).Content as Entry;
         }
-        else if (text.Length > 2)
+        else if (text.Length > 1)
         {
             if (nextEntry != null)
             {
