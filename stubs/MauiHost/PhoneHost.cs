@@ -1,6 +1,7 @@
 // Stand-in for the phone platform: it plugs in the device services, gives the window and shell
 // handlers that carry the MauiContext, creates the shell's pages as the renderer would, answers
 // alerts, and shows the app as text. It taps, types and goes back on request.
+using System.Diagnostics.Metrics;
 using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -27,6 +28,10 @@ public sealed class PhoneHost : IDisposable
     /// One UI thread for the process, as on a phone.
     /// </summary>
     public static UiThread Ui { get; } = new();
+
+    private static int s_httpActive;
+    private static long s_httpEnded;
+    private static readonly MeterListener s_httpListener = ListenToHttp();
 
     private readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> _itemViews = new();
     private readonly ConditionalWeakTable<WebView, WebPage> _webPages = new();
@@ -157,13 +162,35 @@ public sealed class PhoneHost : IDisposable
     }
 
     /// <summary>
+    /// Counts the process's HTTP requests under way, as the network stack reports them.
+    /// </summary>
+    private static MeterListener ListenToHttp()
+    {
+        var listener = new MeterListener
+        {
+            InstrumentPublished = (instrument, l) =>
+            {
+                if (instrument.Meter.Name == "System.Net.Http" && instrument.Name == "http.client.active_requests")
+                    l.EnableMeasurementEvents(instrument);
+            }
+        };
+        listener.SetMeasurementEventCallback<long>((instrument, change, tags, state) =>
+        {
+            Interlocked.Add(ref s_httpActive, (int)change);
+            s_httpEnded = Environment.TickCount64;
+        });
+        listener.Start();
+        return listener;
+    }
+
+    private static bool HttpBusy() => s_httpActive > 0 || Environment.TickCount64 - s_httpEnded < 300;
+
+    /// <summary>
     /// Waits until the app is idle, creating a page wherever the shell has none.
     /// </summary>
     public void Settle()
     {
-        var activity = Api?.Services.GetRequiredService<ApiActivity>();
-        bool ApiBusy() => activity != null && (activity.InFlight > 0 || Environment.TickCount64 - activity.LastEnded < 300);
-        Ui.Settle(ApiBusy);
+        Ui.Settle(HttpBusy);
         Ui.Invoke(() =>
         {
             CreatePage(Shell);
@@ -171,7 +198,7 @@ public sealed class PhoneHost : IDisposable
             foreach (var input in Elements().OfType<InputView>().Where(i => i.Handler == null))
                 input.Handler = NewViewHandler();
         });
-        Ui.Settle(ApiBusy);
+        Ui.Settle(HttpBusy);
     }
 
     /// <summary>

@@ -23,15 +23,6 @@ public class UserState
     public List<(string Item, int? Playlist, DateTime At)> Viewed { get; } = new();
 }
 
-/// <summary>
-/// Requests being answered, and when the last one ended, so a caller can tell the server is idle.
-/// </summary>
-public class ApiActivity
-{
-    public int InFlight;
-    public long LastEnded = Environment.TickCount64;
-}
-
 public static class PrivezoApiServer
 {
     private const byte GuestTier = 255;
@@ -52,20 +43,8 @@ public static class PrivezoApiServer
         var accessLifetime = TimeSpan.FromSeconds(config.GetValue("AccessTokenSeconds", 900));
         var states = new ConcurrentDictionary<int, UserState>();
         builder.Services.AddSingleton(states);
-        var activity = new ApiActivity();
-        builder.Services.AddSingleton(activity);
 
         var app = builder.Build();
-        app.Use(async (context, next) =>
-        {
-            Interlocked.Increment(ref activity.InFlight);
-            try { await next(); }
-            finally
-            {
-                activity.LastEnded = Environment.TickCount64;
-                Interlocked.Decrement(ref activity.InFlight);
-            }
-        });
         var api = app.MapGroup("/api");
 
         string Sign(string kind, int userId, DateTime expires)
