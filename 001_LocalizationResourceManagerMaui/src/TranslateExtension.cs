@@ -4,7 +4,7 @@ namespace LocalizationResourceManager.Maui;
 /// {loc:Translate Key} or {loc:Translate Text=Key}: the localized string, updated when the culture
 /// changes.
 /// </summary>
-[ContentProperty(nameof(Text))]
+[ContentProperty(nameof(Text)), AcceptEmptyServiceProvider]
 public class TranslateExtension : IMarkupExtension<BindingBase>
 {
     public string Text { get; set; } = string.Empty;

@@ -3,6 +3,10 @@ using LocalizationResourceManager.Maui;
 using Privezo.Mobile.App.Extensions;
 using Privezo.Mobile.App.Resources;
 using Privezo.Mobile.App.Services.Helpers;
+#if ANDROID
+using Privezo.Mobile.App.Handlers;
+using Privezo.Mobile.App.Views;
+#endif
 
 namespace Privezo.Mobile.App;
 
@@ -19,6 +23,9 @@ public static class MauiProgram
             .RegisterAppServices()
             .RegisterAppViews()
             .RegisterAppViewModels();
+#if ANDROID
+        builder.ConfigureMauiHandlers(handlers => handlers.AddHandler<MediaContentPage, MediaContentPageHandler>());
+#endif
 
         var app = builder.Build();
         ServiceHelper.Initialize(app.Services);

@@ -62,10 +62,16 @@ public partial class MediaContentPage : ContentPage
     protected override void OnDisappearing()
     {
         base.OnDisappearing();
+#if ANDROID
+        (Handler as Handlers.MediaContentPageHandler)?.ShowSystemUi();
+#endif
     }
     protected override void OnAppearing()
     {
         base.OnAppearing();
+#if ANDROID
+        (Handler as Handlers.MediaContentPageHandler)?.HideSystemUi();
+#endif
         // Guests report nothing. The viewed event is posted each time the page appears, not once
         // per clip.
         if (!App.AppUser.IsGuest) Dispatcher.Dispatch(async () => { await _mediaContentService.PostMediaContentViewedEvent(_viewModel.MediaContent.EncodedId, _viewModel.MediaContent.PlaylistId); });
