@@ -19,8 +19,9 @@ public class MediaTests : AppTest
 
         Assert.EndsWith("/TodayPage/MediaContentPage", Route);
         Assert.Equal("c1", ViewModel<MediaContentPageViewModel>().MediaContent?.EncodedId);
-        Assert.Equal((item: "c1", playlist: (int?)1), UserState(1).Viewed.Select(v => (v.Item, v.Playlist)).Single());
+        Assert.Equal(("c1", (int?)1), UserState(1).Viewed.Select(v => (v.Item, v.Playlist)).Single());
         Assert.Equal(MediaElementState.Playing, Media.CurrentState);
+        Assert.Equal("https://media.example/c1/manifest", Media.Source);
 
         Host.Tap("mediaElement");
         Assert.True(BottomBarShown);
