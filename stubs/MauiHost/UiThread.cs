@@ -67,17 +67,28 @@ public sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherP
     public void Invoke(Action action) => Invoke(() => { action(); return 0; });
 
     /// <summary>
-    /// Waits until no work has run for the quiet time and the other side is not busy, at most the
-    /// limit.
+    /// Waits until no work has run for the quiet time, the process has spent no more than a tenth
+    /// of a core for as long (work off this thread, such as reading an answer), and the other side
+    /// is not busy; at most the limit.
     /// </summary>
     public void Settle(Func<bool> busy, int quietMs = 300, int limitMs = 10000)
     {
+        var process = System.Diagnostics.Process.GetCurrentProcess();
         var end = Environment.TickCount64 + limitMs;
-        while (Environment.TickCount64 < end)
+        var cpu = process.TotalProcessorTime;
+        var now = Environment.TickCount64;
+        var cpuBusy = now;
+        while (now < end)
         {
-            if (_queue.Count == 0 && _running == 0 && !busy() && Environment.TickCount64 - Interlocked.Read(ref _lastWork) >= quietMs)
-                return;
             Thread.Sleep(20);
+            process.Refresh();
+            var (lastCpu, last) = (cpu, now);
+            (cpu, now) = (process.TotalProcessorTime, Environment.TickCount64);
+            if ((cpu - lastCpu).TotalMilliseconds * 10 > now - last)
+                cpuBusy = now;
+            if (_queue.Count == 0 && _running == 0 && !busy()
+                && now - Interlocked.Read(ref _lastWork) >= quietMs && now - cpuBusy >= quietMs)
+                return;
         }
     }
 
