@@ -317,36 +317,46 @@ public sealed class PhoneHost : IDisposable
 
     /// <summary>
     /// Taps the first element whose text, description or name is the given text, else the tab of
-    /// that title.
+    /// that title, waiting a few seconds for it to show.
     /// </summary>
     public void Tap(string text)
     {
-        Ui.Invoke(() =>
+        for (var tries = 10; !Ui.Invoke(() => TryTap(text)); tries--)
         {
-            var target = Elements().FirstOrDefault(e => Matches(e, text) && (e is Button or ImageButton or InputView || Tappable(e) != null));
-            var link = Elements().OfType<WebView>().Select(w => (Web: w, Page: _webPages.TryGetValue(w, out var p) ? p : null))
-                .SelectMany(w => w.Page?.Links.Select(l => (w.Web, l.Text, l.Href)) ?? []).FirstOrDefault(l => l.Text == text);
-            if (target == null && link.Web != null)
-            {
-                Navigate(link.Web, link.Href);
-                return;
-            }
-            if (target == null)
-            {
-                var tab = (Shell.CurrentItem as TabBar)?.Items.FirstOrDefault(t => string.Equals(t.Title, text, StringComparison.OrdinalIgnoreCase))
-                    ?? throw new InvalidOperationException("nothing to tap: " + text);
-                _ = Shell.GoToAsync("//" + tab.CurrentItem.Route);
-                return;
-            }
-            switch (target)
-            {
-                case Button button: button.SendClicked(); break;
-                case ImageButton image: image.SendClicked(); break;
-                case InputView input: input.Focus(); break;
-                default: SendTapped(target); break;
-            }
-        });
+            if (tries == 0)
+                throw new InvalidOperationException($"nothing to tap: {text} on {Ui.Invoke(() => Shell.CurrentState?.Location)}");
+            Thread.Sleep(300);
+            Settle();
+        }
         Settle();
+    }
+
+    private bool TryTap(string text)
+    {
+        var target = Elements().FirstOrDefault(e => Matches(e, text) && (e is Button or ImageButton or InputView || Tappable(e) != null));
+        var link = Elements().OfType<WebView>().Select(w => (Web: w, Page: _webPages.TryGetValue(w, out var p) ? p : null))
+            .SelectMany(w => w.Page?.Links.Select(l => (w.Web, l.Text, l.Href)) ?? []).FirstOrDefault(l => l.Text == text);
+        if (target == null && link.Web != null)
+        {
+            Navigate(link.Web, link.Href);
+            return true;
+        }
+        if (target == null)
+        {
+            var tab = (Shell.CurrentItem as TabBar)?.Items.FirstOrDefault(t => string.Equals(t.Title, text, StringComparison.OrdinalIgnoreCase));
+            if (tab == null)
+                return false;
+            _ = Shell.GoToAsync("//" + tab.CurrentItem.Route);
+            return true;
+        }
+        switch (target)
+        {
+            case Button button: button.SendClicked(); break;
+            case ImageButton image: image.SendClicked(); break;
+            case InputView input: input.Focus(); break;
+            default: SendTapped(target); break;
+        }
+        return true;
     }
 
     /// <summary>

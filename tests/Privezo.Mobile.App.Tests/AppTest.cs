@@ -21,7 +21,21 @@ public abstract class AppTest : IDisposable
     protected PhoneHost Start()
     {
         Host?.Dispose();
-        return Host = PhoneHost.Start(_preferences);
+        Host = PhoneHost.Start(_preferences);
+        WaitFor(() => Route != "//LoadingPage");
+        return Host;
+    }
+
+    /// <summary>
+    /// Gives the app up to ten seconds to get there.
+    /// </summary>
+    protected void WaitFor(Func<bool> condition)
+    {
+        for (var tries = 0; tries < 50 && !condition(); tries++)
+        {
+            Thread.Sleep(200);
+            Host.Settle();
+        }
     }
 
     protected static T Ui<T>(Func<T> func) => PhoneHost.Ui.Invoke(func);
@@ -41,11 +55,16 @@ public abstract class AppTest : IDisposable
     {
         Host.Tap("Enter your PIN");
         Host.Type(pin);
+        WaitFor(() => Route != "//LoginPage" || Host.Alerts.Count > 0);
     }
 
     public void Dispose()
     {
         Host?.Dispose();
         File.Delete(_preferences);
+        var errors = new List<Exception>();
+        while (PhoneHost.Ui.Errors.TryDequeue(out var error))
+            errors.Add(error);
+        Assert.Empty(errors);
     }
 }
