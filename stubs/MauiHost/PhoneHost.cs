@@ -333,8 +333,9 @@ public sealed class PhoneHost : IDisposable
 
     private bool TryTap(string text)
     {
-        var target = Elements().FirstOrDefault(e => Matches(e, text) && (e is Button or ImageButton or InputView || Tappable(e) != null));
-        var link = Elements().OfType<WebView>().Select(w => (Web: w, Page: _webPages.TryGetValue(w, out var p) ? p : null))
+        var elements = Elements();
+        var target = elements.FirstOrDefault(e => Matches(e, text) && (e is Button or ImageButton or InputView || Tappable(e) != null));
+        var link = elements.OfType<WebView>().Select(w => (Web: w, Page: _webPages.TryGetValue(w, out var p) ? p : null))
             .SelectMany(w => w.Page?.Links.Select(l => (w.Web, l.Text, l.Href)) ?? []).FirstOrDefault(l => l.Text == text);
         if (target == null && link.Web != null)
         {
