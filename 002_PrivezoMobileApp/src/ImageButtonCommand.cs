@@ -1,11 +1,16 @@
+using System.Windows.Input;
+
 namespace Privezo.Mobile.App
 {
     public class ImageButtonCommand : ImageButton
     {
+        // Hides ImageButton's own Command, which the base would run on the tap as well, so only
+        // the handler below runs it.
+        public static new readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(ImageButtonCommand));
+        public new ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
+
         public ImageButtonCommand()
         {
-            // ImageButton would already run Command itself, so this handler could make it run
-            // twice.
             Clicked += ImageButtonCommand_Clicked;
         }
 

@@ -73,6 +73,10 @@ public class PageTests : AppTest
 
         Host.Tap("Evening stretch");
         Assert.Equal("c4", ViewModel<MediaContentPageViewModel>().MediaContent?.EncodedId);
+
+        App.ApiUrl = "http://127.0.0.1:1/api";
+        Host.Back();
+        Assert.Equal("Oops: Could not connect to the server.", Assert.Single(Host.Alerts));
     }
 
     [Fact]
@@ -82,7 +86,7 @@ public class PageTests : AppTest
         SignIn("1234");
         Host.Tap("Info");
 
-        var about = $"{App.ApiUrl}/about?lang=en&v={DateTime.Now:yyyyMMddThh}";
+        var about = $"{App.ApiUrl}/about?lang=en&v={DateTime.Now:yyyyMMddTHH}";
         Assert.Contains($"WebView: {about}\nLink: App info\nLink: Website", Screen);
         Host.Tap("Website");
         Assert.Equal("https://www.example.org/", Assert.Single(Host.Browser.Opened).ToString());

@@ -69,8 +69,8 @@ public partial class PinEntry : ContentView
     /// </summary>
     public bool? FocusFirstEntry()
     {
-        var first = entryStack.Children.FirstOrDefault();
-        return first?.Focus();
+        var first = entryStack.Children.FirstOrDefault() as Border;
+        return first?.Content?.Focus();
     }
 
     /// <summary>
@@ -296,8 +296,8 @@ public partial class PinEntry : ContentView
 
             if (isFocused)
             {
-                var first = pinEntry.entryStack.FirstOrDefault();
-                first?.Focus();
+                var first = pinEntry.entryStack.FirstOrDefault() as Border;
+                first?.Content?.Focus();
             }
         }
         else

@@ -51,19 +51,19 @@ public class MyPageData
         {
             // Two-letter code of the active UI culture.
             string language = App.LocalizationResourceManager!.CurrentCulture.TwoLetterISOLanguageName;
+            string stored = "";
             if (AppLanguage != null && AppLanguage != language)
             {
-                // When the stored language differs, the combined text no longer matches "ro" or
-                // "hu", so it shows "English".
-                language += $" ({AppLanguage})";
+                // When the stored language differs, its code follows the name of the active one.
+                stored = $" ({AppLanguage})";
             }
 
-            return language switch
+            return (language switch
             {
                 "ro" => "Română",
                 "hu" => "Magyar",
                 _ => "English",
-            };
+            }) + stored;
         }
     }
 

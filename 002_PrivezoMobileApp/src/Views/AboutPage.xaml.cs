@@ -16,7 +16,7 @@ public class AboutPageViewModel : BaseViewModel {
 		// about an hour.
 		WebViewTarget = App.ApiUrl + "/about";
 		// prevent caching
-		WebViewTarget += "?lang=" + App.LocalizationResourceManager.CurrentCulture.TwoLetterISOLanguageName + "&v=" + System.DateTime.Now.ToString("yyyyMMddThh"); 
+		WebViewTarget += "?lang=" + App.LocalizationResourceManager.CurrentCulture.TwoLetterISOLanguageName + "&v=" + System.DateTime.Now.ToString("yyyyMMddTHH"); 
 	}
 }
 

@@ -14,9 +14,11 @@ namespace Privezo.Mobile.App.Views
         public MyPageData pageData;
 
         private readonly IAuthService _authService;
-        public MyPageViewModel(IAuthService authService)
+        private readonly IAlertService _alertService;
+        public MyPageViewModel(IAuthService authService, IAlertService alertService)
         {
             _authService = authService;
+            _alertService = alertService;
         }
 
         [RelayCommand]
@@ -37,6 +39,18 @@ namespace Privezo.Mobile.App.Views
                 // ShowLikedBar is computed, so it raises no change of its own; this notifies
                 // bindings after each load, which can follow a sign-in as another user.
                 OnPropertyChanged(nameof(ShowLikedBar));
+            }
+            catch (HttpRequestException ex)
+            {
+                var message = ex.StatusCode == System.Net.HttpStatusCode.Unauthorized ?
+                    App.LocalizationResourceManager.GetValue("LoginSessionExpired") :
+                    App.LocalizationResourceManager.GetValue("ServerConnectionError");
+
+                await _alertService.ShowAlertAsync(App.LocalizationResourceManager.GetValue("Oops"), message);
+            }
+            catch (Exception)
+            {
+                await _alertService.ShowAlertAsync(App.LocalizationResourceManager.GetValue("Oops"), App.LocalizationResourceManager.GetValue("ErrorOccured"));
             }
             finally
             {
