@@ -91,11 +91,11 @@ namespace Privezo.Mobile.App.Views
             {
                 // Any status other than Unauthorized, including a null status, is reported as a
                 // server connection error.
-                var pr = ex.StatusCode == System.Net.HttpStatusCode.Unauthorized ?
+                var message = ex.StatusCode == System.Net.HttpStatusCode.Unauthorized ?
                     App.LocalizationResourceManager.GetValue("LoginSessionExpired") :
                     App.LocalizationResourceManager.GetValue("ServerConnectionError");
 
-                await _alertService.ShowAlertAsync(App.LocalizationResourceManager.GetValue("Oops"), pr);
+                await _alertService.ShowAlertAsync(App.LocalizationResourceManager.GetValue("Oops"), message);
             }
             catch (Exception e)
             {
@@ -128,9 +128,9 @@ namespace Privezo.Mobile.App.Views
 
                 // With no tag, a null filter is passed; with a tag, the filter is a one-element
                 // array of its id.
-                var pr = await _mediaContentService.Search(searchStr, tag is null ? null : new[] { tag.TagId });
+                var result = await _mediaContentService.Search(searchStr, tag is null ? null : new[] { tag.TagId });
 
-                foreach (var m in pr.List)
+                foreach (var m in result.List)
                 {
                     SearchResults.Add(m);
                 }
@@ -141,11 +141,11 @@ namespace Privezo.Mobile.App.Views
             }
             catch (HttpRequestException ex)
             {
-                var str = ex.StatusCode == System.Net.HttpStatusCode.Unauthorized ?
+                var message = ex.StatusCode == System.Net.HttpStatusCode.Unauthorized ?
                    App.LocalizationResourceManager.GetValue("LoginSessionExpired") :
                    App.LocalizationResourceManager.GetValue("ServerConnectionError");
 
-                await _alertService.ShowAlertAsync(App.LocalizationResourceManager.GetValue("Oops"), str);
+                await _alertService.ShowAlertAsync(App.LocalizationResourceManager.GetValue("Oops"), message);
                 return;
             }
             catch
